@@ -1,0 +1,8 @@
+namespace MELMEMEX.Services.YandexSellerConnector.Api;
+
+/// <summary>
+/// Empty because no response fields are read.
+/// </summary>
+public class ReqUpdateProductStocksResult
+{
+}
