@@ -1,4 +1,5 @@
 using MELMEMEX.Define.Services.YandexSellerConnector.YandexSeller;
+using MELMEMEX.Services.YandexSellerConnector.Api;
 
 namespace MELMEMEX.Services.YandexSellerConnector.Extensions;
 
