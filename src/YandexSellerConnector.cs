@@ -23,7 +23,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
 {
     private readonly IDownloadCache _downloadCache;
 
-    private const string BaseUrl = "https://api.partner.market.yandex.ru/v2";
+    private static string BaseUrl => Environment.GetEnvironmentVariable("YANDEX_SELLER_API_URL") ?? "https://api.partner.market.yandex.ru/v2";
 
     private readonly ShopInfoEx[] _shops =
     [
