@@ -321,7 +321,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             }
             
             List<Api.ReqProductsResult.OfferMappingEntry>  result          = [];
-            string? pageTocken            = null;
+            string? pageToken             = null;
             do
             {
                 var command         = $"/campaigns/{shopInfoEx.CampaignId}/offer-mapping-entries.json";
@@ -332,9 +332,9 @@ internal class YandexSellerConnector : IYandexSellerConnector
                     new("status", "READY,IN_WORK"),
                     new("limit", 200)
                 };
-                if (pageTocken != null)
+                if (pageToken != null)
                 {
-                    parameters.Add(new RequestParameter("page_token", pageTocken));
+                    parameters.Add(new RequestParameter("page_token", pageToken));
                 }
                 var res  = SendGet<Api.ReqProductsResult>(shopInfoEx, command + ComposeParamsString(parameters));
 
@@ -344,8 +344,8 @@ internal class YandexSellerConnector : IYandexSellerConnector
                 }
 
                 result.AddRange(res.result.GetValueOrThrow().offerMappingEntries);
-                pageTocken = res.result!.paging!.nextPageToken;
-            } while (pageTocken != null);
+                pageToken = res.result!.paging!.nextPageToken;
+            } while (pageToken != null);
             
             // The whole merged list is cached under the first-page URL, so a later cached read
             // returns every page at once.
@@ -358,7 +358,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
     private IReadOnlyList<Api.ReqPricesResult.Result> GetPrices(ShopInfoEx shopInfoEx)
     {
         List<Api.ReqPricesResult.Result>  result = [];
-        string? pageTocken = null;
+        string? pageToken = null;
         do
         {
             var command         = $"/campaigns/{shopInfoEx.CampaignId}/offer-prices.json";
@@ -366,9 +366,9 @@ internal class YandexSellerConnector : IYandexSellerConnector
             {
                 new("limit", 2000)
             };
-            if (pageTocken != null)
+            if (pageToken != null)
             {
-                parameters.Add(new RequestParameter("page_token", pageTocken));
+                parameters.Add(new RequestParameter("page_token", pageToken));
             }
             var res  = SendGet<Api.ReqPricesResult>(shopInfoEx, command + ComposeParamsString(parameters));
 
@@ -378,8 +378,8 @@ internal class YandexSellerConnector : IYandexSellerConnector
             }
 
             result.Add(res.result.GetValueOrThrow());
-            pageTocken = res.result!.paging!.nextPageToken;
-        } while (pageTocken != null);
+            pageToken = res.result!.paging!.nextPageToken;
+        } while (pageToken != null);
         
         return result;
     }
@@ -430,27 +430,27 @@ internal class YandexSellerConnector : IYandexSellerConnector
                 throw new InvalidOperationException(string.Join(";", (res.errors ?? []).Select(x => x.message)));
             }
 
-            var rc	                = res.result.GetValueOrThrow();
+            var result              = res.result.GetValueOrThrow();
             var utcNow              = DateTime.UtcNow;
             List<ProductStockCountForWarehouseInfo> preResult
                                     = new();
-            foreach (var a in rc.shopSkus)
+            foreach (var sku in result.shopSkus)
             {
                 // An offer with no warehouse data is reported as zero stock on the shop's default
                 // warehouse so callers still get a row for it.
-                if (a.warehouses == null)
+                if (sku.warehouses == null)
                 {
-                    preResult.Add(new(a.marketSku, a.shopSku, 0, 0, shop.DefaultWarehouseId, string.Empty));
+                    preResult.Add(new(sku.marketSku, sku.shopSku, 0, 0, shop.DefaultWarehouseId, string.Empty));
                 }
                 else
                 {
-                    foreach (var b in a.warehouses!)
+                    foreach (var warehouse in sku.warehouses!)
                     {
                         // FIT counts are treated as available stock and FREEZE counts as the
                         // second figure; a missing stock type counts as zero.
-                        var existing = (int)(b.stocks?.FirstOrDefault(x => x.type == "FIT")?.count ?? 0);
-                        var defect   = (int)(b.stocks?.FirstOrDefault(x => x.type == "FREEZE")?.count ?? 0);
-                        preResult.Add(new(a.marketSku, a.shopSku, existing, defect, b.id, b.name ?? string.Empty));
+                        var availableCount = (int)(warehouse.stocks?.FirstOrDefault(x => x.type == "FIT")?.count ?? 0);
+                        var freezeCount    = (int)(warehouse.stocks?.FirstOrDefault(x => x.type == "FREEZE")?.count ?? 0);
+                        preResult.Add(new(sku.marketSku, sku.shopSku, availableCount, freezeCount, warehouse.id, warehouse.name ?? string.Empty));
                     }
                 }
             }
@@ -508,7 +508,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             }
         }
         
-        var someParts       = shopInfoEx.CachedStockCounts.Execute(dict =>
+        var freshCachedCounts = shopInfoEx.CachedStockCounts.Execute(dict =>
         {
             // Entries older than one hour are ignored here but stay in the dictionary; they are
             // overwritten when the offer is fetched again. The filtered copy is taken under the
@@ -517,7 +517,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             return res;
         });
 
-        var offerIdsNoCache = offerIdsArr.Where(x => !someParts.ContainsKey(x)).ToArray();
+        var offerIdsNoCache = offerIdsArr.Where(x => !freshCachedCounts.ContainsKey(x)).ToArray();
 
         var remoteResult    = GetStocksByWarehouseCountInternal(shopInfoEx, offerIdsNoCache);
 
@@ -528,7 +528,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             // offer spread over several warehouses yields a single warehouse row here; offers the
             // API did not return are silently left out.
             var item    = remoteResult.FirstOrDefault(x => x.OfferId == offerId);
-            item        = item ?? someParts.GetValueOrDefault(offerId)?.Value;
+            item        = item ?? freshCachedCounts.GetValueOrDefault(offerId)?.Value;
             
             if (item != null)
             {
