@@ -280,10 +280,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
         {
             PropertyNameCaseInsensitive = true,
         };
-
-        {
-            jsonSerializerOptions.Converters.AddRange(JsonConvertersRegistry.KnownConverters);
-        }
+        jsonSerializerOptions.Converters.AddRange(JsonConvertersRegistry.KnownConverters);
         
         var deserializedValue       = JsonSerializer.Deserialize<T>(json, jsonSerializerOptions);
         
@@ -513,8 +510,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             // Entries older than one hour are ignored here but stay in the dictionary; they are
             // overwritten when the offer is fetched again. The filtered copy is taken under the
             // lock so later reads need no locking.
-            var res =  dict.Where(x => (utcNow - x.Value.CacheUtcTime).TotalHours < 1).ToDictionary();
-            return res;
+            return dict.Where(x => (utcNow - x.Value.CacheUtcTime).TotalHours < 1).ToDictionary();
         });
 
         var offerIdsNoCache = offerIdsArr.Where(x => !freshCachedCounts.ContainsKey(x)).ToArray();
@@ -570,7 +566,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             }
         });
         
-        var res             = SendPut<Api.ReqUpdateProductStocksParameters, Api.ReqUpdateProductStocksResult>(
+        SendPut<Api.ReqUpdateProductStocksParameters, Api.ReqUpdateProductStocksResult>(
             shopInfoEx, 
             command, 
             new ()
@@ -584,7 +580,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
     {
         var shopInfoEx  = GetShopInfo(shop);
 
-        var prodReport  = GetProducts(shopInfoEx, true)
+        return GetProducts(shopInfoEx, true)
                             .ToArray()
                             .Where(x => x.mapping != null)
                             .Select(x =>
@@ -596,7 +592,6 @@ internal class YandexSellerConnector : IYandexSellerConnector
                                 );
                             })
                             .ToArray();
-        return prodReport;
     }
     
     private OrderInfo[] GetOrdersInternal(
@@ -715,7 +710,7 @@ internal class YandexSellerConnector : IYandexSellerConnector
             }
         };
         
-        var res             = SendPut<Api.ReqOrderStatusChangeParameters, Api.ReqOrderStatusChangeResult>(
+        SendPut<Api.ReqOrderStatusChangeParameters, Api.ReqOrderStatusChangeResult>(
             shopInfoEx, 
             command, 
             statusParams

@@ -21,8 +21,7 @@ public class DateTimeJsonConverter : JsonConverter<DateTime>
 
         // Exact parsing rejects other layouts with FormatException. The kind stays unspecified so
         // the caller can choose the source zone.
-        var date = DateTime.ParseExact(str, _Format, CultureInfo.InvariantCulture);
-        return date;
+        return DateTime.ParseExact(str, _Format, CultureInfo.InvariantCulture);
     }
 
     public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
