@@ -705,8 +705,8 @@ internal class YandexSellerConnector : IYandexSellerConnector
         {
             order           =
             {
-                status      = "PROCESSING",
-                substatus   = "READY_TO_SHIP"
+                status      = Api.ReqOrdersResult.OrderStatus.Processing,
+                substatus   = Api.ReqOrdersResult.OrderSubStatus.ReadyToShip
             }
         };
         

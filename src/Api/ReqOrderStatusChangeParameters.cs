@@ -22,7 +22,7 @@ public class ReqOrderStatusChangeParameters
     {
         /// <summary>
         /// Marked as used by the serializer so it is not treated as dead code. The status value
-        /// comes from ToApiStatus.
+        /// is one of the ReqOrdersResult.OrderStatus wire values.
         /// </summary>
         [UsedBySerializer]
         public string? status { get; set; }
