@@ -560,9 +560,9 @@ internal class YandexSellerConnector : IYandexSellerConnector
         // fails the next read goes to the API.
         shopInfoEx.CachedStockCounts.Execute(x =>
         {
-            foreach (var a in totalCountsByOfferIds)
+            foreach (var stockCount in totalCountsByOfferIds)
             {
-                x.Remove(a.OfferId);
+                x.Remove(stockCount.OfferId);
             }
         });
         
